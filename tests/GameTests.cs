@@ -88,6 +88,70 @@ public class GameTests
 	}
 
 	[Fact]
+	public void LeaderboardListsScoresInOrderWithTheOwnerFromTheTable()
+	{
+		Table();
+		Do("click rankBtn");
+		Assert.Equal(1, Shown("RankDialog").asCom.GetController("LoadingStatus").selectedIndex);
+		Assert.Equal("1:Bob:50 2:Cat:50 3:Anna:45 04:Dan:10", Board());
+		Assert.Equal(("Anna", "45"), (Shown("ownerUserName").text, Shown("ownerBestScoreTxt").text));
+	}
+
+	[Fact]
+	public void MissingTableLeavesTheBoardLoading()
+	{
+		Do("click rankBtn");
+		Assert.Equal(0, Shown("RankDialog").asCom.GetController("LoadingStatus").selectedIndex);
+		Assert.Equal("", Board());
+		Assert.Equal(("Ann", "42"), (Shown("ownerUserName").text, Shown("ownerBestScoreTxt").text));
+	}
+
+	[Fact]
+	public void IPhoneOpensTheBoardOnlyWithIsIosRank()
+	{
+		Application.platform = RuntimePlatform.IPhonePlayer;
+		Do("click rankBtn");
+		Assert.Null(Shown("RankDialog"));
+		Assert.Equal(2, _log.ToString().Split("Game Center: login").Length - 1);
+		Prefs("isIosRank=true");
+		Do("click rankBtn");
+		Assert.True(MenuUI.inst.IsRankDialogShowing());
+	}
+
+	[Fact]
+	public void ClosingTellsListenersAndReopeningShowsEachRowOnce()
+	{
+		Table();
+		object closed = null;
+		G.AddListener(RankDialog.E_CloseRankDialog, data => closed = data);
+		Do("click rankBtn", "click closeBtn");
+		Assert.Equal(1, closed);
+		Assert.False(MenuUI.inst.IsRankDialogShowing());
+		Do("click rankBtn", "click modalBg", "click rankBtn");
+		Assert.Equal(4, Shown("rankList").asCom.children.Count);
+		MenuUI.inst.HideAndroidRank();
+		Assert.Null(Shown("RankDialog"));
+	}
+
+	[Fact]
+	public void NewNameIsStoredAndShownAndAnEmptyOneKeepsTheOld()
+	{
+		Table();
+		Do("click rankBtn", "click updateNameBtn");
+		Assert.Equal("Ann", Shown("inputTxt").text);
+		Do("type inputTxt Annie", "click okBtn");
+		Assert.Equal("Annie", PlayerPrefs.GetString("username"));
+		Assert.Equal("Annie", Shown("ownerUserName").text);
+		Assert.Equal("1:Bob:50 2:Cat:50 3:Annie:45 04:Dan:10", Board());
+		Do("click updateNameBtn", "type inputTxt", "click okBtn");
+		Assert.Null(Shown("SetUserNameDialog"));
+		Assert.Equal("Annie", PlayerPrefs.GetString("username"));
+		Do("click updateNameBtn", "click closeBtn");
+		Assert.Null(Shown("SetUserNameDialog"));
+		Assert.True(MenuUI.inst.IsRankDialogShowing());
+	}
+
+	[Fact]
 	public void SoundSwitchTogglesAndStays()
 	{
 		Do("click soundBtn");
