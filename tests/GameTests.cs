@@ -192,4 +192,17 @@ public class GameTests
 		Application.quitting -= onQuit;
 		Assert.True(quit);
 	}
+
+	[Fact]
+	public void ShareCapturesTheBestScoreAndSharesItByLanguage()
+	{
+		string photo = "screenshot: 分享照片 [42] " + Application.persistentDataPath + "/share.png";
+		CultureInfo.CurrentUICulture = new CultureInfo("zh-CN");
+		Do("click shareBtn");
+		Assert.Contains(photo + "\nshare: 我刚在 #物理跳球 里得了42分！你敢挑战我吗? " + Application.persistentDataPath + "/share.png", _log.ToString());
+		CultureInfo.CurrentUICulture = new CultureInfo("en-US");
+		Do("click shareBtn");
+		Assert.Contains("share: I just scored 42 points in #Physical jump ball! Can you beat my score?", _log.ToString());
+		Assert.Null(Shown("分享照片"));
+	}
 }
