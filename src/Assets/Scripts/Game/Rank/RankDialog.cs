@@ -21,7 +21,7 @@ namespace Assets.Scripts.Game.Rank
         string tableName = "GameScore";
         GList _rankList;
         Controller _loadingStatus;
-        GComponent _ownerPanle;
+        GComponent _ownerPanel;
         GTextField _ownerBestScoreTxt;
         GButton _updateNameBtn;
         GTextField _ownerUserName;
@@ -58,11 +58,11 @@ namespace Assets.Scripts.Game.Rank
             _rankList.itemRenderer = RenderListItem;
             _rankList.numItems = 0;
             _loadingStatus = contentPane.GetController("LoadingStatus");
-            _ownerPanle = contentPane.GetChild("ownerPanel").asCom;
-            _updateNameBtn = _ownerPanle.GetChild("updateNameBtn").asButton;
+            _ownerPanel = contentPane.GetChild("ownerPanel").asCom;
+            _updateNameBtn = _ownerPanel.GetChild("updateNameBtn").asButton;
             _updateNameBtn.onClick.Add(ShowUpdateUserNameDialog);
-            _ownerUserName = _ownerPanle.GetChild("ownerUserName").asTextField;
-            _ownerBestScoreTxt = _ownerPanle.GetChild("ownerBestScoreTxt").asTextField;
+            _ownerUserName = _ownerPanel.GetChild("ownerUserName").asTextField;
+            _ownerBestScoreTxt = _ownerPanel.GetChild("ownerBestScoreTxt").asTextField;
         }
 
         void ShowUpdateUserNameDialog()
