@@ -99,13 +99,13 @@ namespace Assets.Scripts.Game.Rank
                 string score = "", username = "";
                 // Rank is 1-based and follows list order, which the query already sorts by score.
                 int rank = index + 1;
-                if (map.TryGetValue("score", out object per))
+                if (map.TryGetValue("score", out object value))
                 {
-                    score = per.ToString();
+                    score = value.ToString();
                 }
-                if (map.TryGetValue("username", out per))
+                if (map.TryGetValue("username", out value))
                 {
-                    username = per.ToString();
+                    username = value.ToString();
                 }
                 item.SetData(rank, username, score);
             }
@@ -138,8 +138,8 @@ namespace Assets.Scripts.Game.Rank
                     // An empty reply leaves the local values shown.
                     if (!string.IsNullOrEmpty(txt))
                     {
-                        Dictionary<string, object> request = Json.Deserialize(txt) as Dictionary<string, object>;
-                        List<object> results = request["results"] as List<object>;
+                        Dictionary<string, object> response = Json.Deserialize(txt) as Dictionary<string, object>;
+                        List<object> results = response["results"] as List<object>;
                         if (results.Count > 0)
                         {
                             Dictionary<string, object> obj = results[0] as Dictionary<string, object>;
@@ -166,8 +166,8 @@ namespace Assets.Scripts.Game.Rank
                     // On error the list stays empty and the loading page stays selected.
                     if (string.IsNullOrEmpty(err))
                     {
-                        Dictionary<string, object> request = Json.Deserialize(txt) as Dictionary<string, object>;
-                        List<object> results = request["results"] as List<object>;
+                        Dictionary<string, object> response = Json.Deserialize(txt) as Dictionary<string, object>;
+                        List<object> results = response["results"] as List<object>;
                         for (int i = 0; i < results.Count; i++)
                         {
                             Dictionary<string, object> objMap = results[i] as Dictionary<string, object>;
