@@ -74,8 +74,7 @@ namespace Assets.Scripts.Game.UI
 		{
 			if (Application.platform == RuntimePlatform.Android)
 			{
-				bool b = Param.inst.isTrueOrFalse("isMoreGame");
-				if (b)
+				if (Param.inst.isTrueOrFalse("isMoreGame"))
 				{
 					_moreGameBtn.width = _moreGameBtn.initWidth;
 					_moreGameBtn.visible = true;
